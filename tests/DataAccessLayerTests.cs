@@ -193,6 +193,9 @@ public class DataAccessLayerTests
         Assert.DoesNotContain(marked.Rows.Cast<DataRow>(), row => Convert.ToInt64(row["ContainsItem"]) == 5);
         DataRow[] folders = m_DAL.getAllFoldersFromDatabase().Tables[0].Select("", "FolderNodeNumber");
         Assert.Equal(new[] { false, true }, folders.Select(folder => Convert.ToBoolean(folder["IsContainsItem"])));
+
+        Directory.CreateDirectory(DataBasePath(130));
+        Assert.Null(m_DAL.getAllFolderItemContent(new PartitionId { PartitionIdOrOffset = 130 }, ScanType.Quick));
     }
 
     [Fact]
@@ -216,6 +219,10 @@ public class DataAccessLayerTests
 
         search.FoldersToSearch = new List<object> { NewFolder(partition, 5, 0, "docs"), NewFolder(partition, 7, 0, "other") };
         Assert.Equal(3, m_DAL.getItemCount(search));
+
+        search.FoldersToSearch = new List<object>();
+        Assert.Equal(0, m_DAL.getItemCount(search));
+        Assert.Null(m_DAL.getPageOfFilesForFolder(search));
     }
 
     [Fact]

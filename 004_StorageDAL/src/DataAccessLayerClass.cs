@@ -114,6 +114,8 @@ namespace StorageDAL
             try
             {
                 string filename = GetDataBaseFileName(p_currentPartitionID, p_ScanType);
+                if (_sqliteConnectionInstance != null)
+                    _sqliteConnectionInstance.Dispose();
                 _sqliteConnectionInstance = new SQLiteConnection(GetDatabaseConnectionString(filename));
                 if (_sqliteConnectionInstance.State != ConnectionState.Open)
                 {
@@ -225,6 +227,8 @@ namespace StorageDAL
             }
             catch (Exception transactionEx)
             {
+                Logger.Error(transactionEx.StackTrace);
+                Logger.Error(transactionEx.Message);
                 if (transactionEx.Message.Contains("unable to open database file")
                     || transactionEx.Message.Contains("database is locked"))
                 {
@@ -593,12 +597,12 @@ namespace StorageDAL
                 sbQuery1.Append(currentFile.Modified.ToString("yyyy-MM-dd HH:mm:ss"));
                 sbQuery1.Append("','");
                 sbQuery1.Append(strFileName);
-                // The SysFile row's DataRunAttributeStartIndex is the Index of the first run, and
-                // its CompleteId is the same GUID given to every run row, so
+                // The SysFile row's DataRunAttributeStartIndex is the Index of the first run, or -1
+                // when there is none, and its CompleteId is the same GUID given to every run row, so
                 // getDataRunAttributesFromDataBase can fetch all runs of this file with one
                 // CompleteId lookup.
                 sbQuery1.Append("','");
-                sbQuery1.Append(lstDataRunAttibutes[0].Index);
+                sbQuery1.Append(intCount > 0 ? lstDataRunAttibutes[0].Index : -1);
                 sbQuery1.Append("','");
                 sbQuery1.Append(strShortName);
                 sbQuery1.Append("',");
@@ -859,11 +863,11 @@ namespace StorageDAL
             }
             finally
             {
-                if (databaseConnection.State == System.Data.ConnectionState.Open)
+                if (databaseConnection != null && databaseConnection.State == System.Data.ConnectionState.Open)
                     databaseConnection.Close();
                 strQuery = null;
-                dbcmd.Dispose();
-                sqlLiteAdp.Dispose();
+                dbcmd?.Dispose();
+                sqlLiteAdp?.Dispose();
             }
 
             return dataSet;
@@ -900,11 +904,11 @@ namespace StorageDAL
             }
             finally
             {
-                if (databaseConnection.State == System.Data.ConnectionState.Open)
+                if (databaseConnection != null && databaseConnection.State == System.Data.ConnectionState.Open)
                     databaseConnection.Close();
                 strQuery = null;
-                dbcmd.Dispose();
-                sqlLiteAdp.Dispose();
+                dbcmd?.Dispose();
+                sqlLiteAdp?.Dispose();
 
             }
 
@@ -943,11 +947,11 @@ namespace StorageDAL
             }
             finally
             {
-                if (databaseConnection.State == System.Data.ConnectionState.Open)
+                if (databaseConnection != null && databaseConnection.State == System.Data.ConnectionState.Open)
                     databaseConnection.Close();
                 strQuery = null;
-                dbcmd.Dispose();
-                sqlLiteAdp.Dispose();
+                dbcmd?.Dispose();
+                sqlLiteAdp?.Dispose();
             }
 
             return dataSet;
@@ -986,10 +990,10 @@ namespace StorageDAL
             }
             finally
             {
-                if (databaseConnection.State == System.Data.ConnectionState.Open)
+                if (databaseConnection != null && databaseConnection.State == System.Data.ConnectionState.Open)
                     databaseConnection.Close();
                 strQuery = null;
-                dbcmd.Dispose();
+                dbcmd?.Dispose();
             }
             return resut;
         }
@@ -1029,11 +1033,11 @@ namespace StorageDAL
             }
             finally
             {
-                if (databaseConnection.State == System.Data.ConnectionState.Open)
+                if (databaseConnection != null && databaseConnection.State == System.Data.ConnectionState.Open)
                     databaseConnection.Close();
                 strQuery = null;
-                dbcmd.Dispose();
-                sqlLiteAdp.Dispose();
+                dbcmd?.Dispose();
+                sqlLiteAdp?.Dispose();
             }
 
             return dataSet;
@@ -1078,11 +1082,11 @@ namespace StorageDAL
             }
             finally
             {
-                if (databaseConnection.State == System.Data.ConnectionState.Open)
+                if (databaseConnection != null && databaseConnection.State == System.Data.ConnectionState.Open)
                     databaseConnection.Close();
                 strQuery = null;
-                dbcmd.Dispose();
-                sqlLiteAdp.Dispose();
+                dbcmd?.Dispose();
+                sqlLiteAdp?.Dispose();
             }
 
             return dataSet;
@@ -1119,11 +1123,11 @@ namespace StorageDAL
             }
             finally
             {
-                if (databaseConnection.State == System.Data.ConnectionState.Open)
+                if (databaseConnection != null && databaseConnection.State == System.Data.ConnectionState.Open)
                     databaseConnection.Close();
                 strQuery = null;
-                dbcmd.Dispose();
-                sqlLiteAdp.Dispose();
+                dbcmd?.Dispose();
+                sqlLiteAdp?.Dispose();
             }
 
             return dataSet;
@@ -1161,11 +1165,11 @@ namespace StorageDAL
             }
             finally
             {
-                if (databaseConnection.State == System.Data.ConnectionState.Open)
+                if (databaseConnection != null && databaseConnection.State == System.Data.ConnectionState.Open)
                     databaseConnection.Close();
                 strQuery = null;
-                dbcmd.Dispose();
-                sqlLiteAdp.Dispose();
+                dbcmd?.Dispose();
+                sqlLiteAdp?.Dispose();
             }
 
             return dataSet;
@@ -1270,10 +1274,10 @@ namespace StorageDAL
             }
             finally
             {
-                if (databaseConnection.State == System.Data.ConnectionState.Open)
+                if (databaseConnection != null && databaseConnection.State == System.Data.ConnectionState.Open)
                     databaseConnection.Close();
-                dbcmd.Dispose();
-                sqlLiteAdp.Dispose();
+                dbcmd?.Dispose();
+                sqlLiteAdp?.Dispose();
             }
 
             return dataSet;
@@ -1329,10 +1333,10 @@ namespace StorageDAL
             }
             finally
             {
-                if (databaseConnection.State == System.Data.ConnectionState.Open)
+                if (databaseConnection != null && databaseConnection.State == System.Data.ConnectionState.Open)
                     databaseConnection.Close();
-                dbcmd.Dispose();
-                sqlLiteAdp.Dispose();
+                dbcmd?.Dispose();
+                sqlLiteAdp?.Dispose();
             }
 
             return dataSet;
@@ -1390,10 +1394,10 @@ namespace StorageDAL
             }
             finally
             {
-                if (databaseConnection.State == System.Data.ConnectionState.Open)
+                if (databaseConnection != null && databaseConnection.State == System.Data.ConnectionState.Open)
                     databaseConnection.Close();
-                dbcmd.Dispose();
-                sqlLiteAdp.Dispose();
+                dbcmd?.Dispose();
+                sqlLiteAdp?.Dispose();
             }
 
             return dataSet;
@@ -1445,10 +1449,10 @@ namespace StorageDAL
             }
             finally
             {
-                if (databaseConnection.State == System.Data.ConnectionState.Open)
+                if (databaseConnection != null && databaseConnection.State == System.Data.ConnectionState.Open)
                     databaseConnection.Close();
-                dbcmd.Dispose();
-                sqlLiteAdp.Dispose();
+                dbcmd?.Dispose();
+                sqlLiteAdp?.Dispose();
             }
 
             return dataSet;
@@ -1527,9 +1531,9 @@ namespace StorageDAL
             }
             finally
             {
-                if (databaseConnection.State == System.Data.ConnectionState.Open)
+                if (databaseConnection != null && databaseConnection.State == System.Data.ConnectionState.Open)
                     databaseConnection.Close();
-                dbcmd.Dispose();
+                dbcmd?.Dispose();
             }
             return result;
         }
