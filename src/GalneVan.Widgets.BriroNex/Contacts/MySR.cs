@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using System.Runtime.CompilerServices;
 
 namespace GalneVan.Widgets.BriroNex.Contacts
 {
@@ -8,9 +7,7 @@ namespace GalneVan.Widgets.BriroNex.Contacts
     /// </summary>
     public class MySR : ToolStripSystemRenderer
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public MySR() { }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void OnRenderToolStripBorder(ToolStripRenderEventArgs e) { }
     }
 }
