@@ -79,8 +79,7 @@ namespace StorageDAL
         public bool CreateDataBase(PartitionId p_currentPartitionID, ScanType p_ScanType)
         {
             bool blCreated = false;
-            string filename = null;
-            filename = GetDataBaseFileName(p_currentPartitionID, p_ScanType);
+            string filename = GetDataBaseFileName(p_currentPartitionID, p_ScanType);
             // Existence is checked before the file is created, so the return value and
             // m_isDataBaseExists tell whether the tables were just made.
             m_isDataBaseExists = File.Exists(filename);
